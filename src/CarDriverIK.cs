@@ -158,6 +158,9 @@ public class CarDriverIK : MonoBehaviour
                 }
                 // Only the chosen axis is written, and the other two Euler angles keep their
                 // current values. sign flips the visible turn when inversion is on.
+                if (direction == SteerDirection.x)
+                    steeringWheel.transform.localEulerAngles = new Vector3(sign * wheelAngle, steeringWheel.transform.localEulerAngles.y, steeringWheel.transform.localEulerAngles.z);
+
                 if (direction == SteerDirection.z)
                     steeringWheel.transform.localEulerAngles = new Vector3(steeringWheel.transform.localEulerAngles.x, steeringWheel.transform.localEulerAngles.y,  sign * wheelAngle);
 

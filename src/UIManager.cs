@@ -241,6 +241,8 @@ public class UIManager : MonoBehaviour
         {
             item.gameObject.SetActive(false);
         }
+        //shows the current car
+        Targets[CurrentTarget].gameObject.SetActive(true);
 
         //target is the cars array element
         Orbit.SetTarget(Targets[CurrentTarget]);
@@ -377,9 +379,9 @@ public class UIManager : MonoBehaviour
     void InvokeFreeReward()
     {
         ButtonClick();
+        CloseFortunaWheel();
         //lower music
         Scripts.GetAudioManager().SetMusicVolume("BackgroundMusic", 0.1f);
-        CloseFortunaWheel();
         //turns on freereward panel
         FreeRewardPanel.SetActive(true);
     }
