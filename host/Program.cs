@@ -36,8 +36,10 @@ public static class Program
             {
                 case "click" when w.Length == 2:
                     GameObject clicked = Active(w[1]);
-                    if (clicked?.GetComponent<Button>() != null) clicked.GetComponent<Button>().onClick.Invoke();
-                    else if (clicked?.GetComponent<Toggle>() != null) clicked.GetComponent<Toggle>().isOn = !clicked.GetComponent<Toggle>().isOn;
+                    Button button = clicked?.GetComponent<Button>();
+                    Toggle toggle = clicked?.GetComponent<Toggle>();
+                    if (button != null) button.onClick.Invoke();
+                    else if (toggle != null) toggle.isOn = !toggle.isOn;
                     else if (clicked != null) Console.WriteLine(w[1] + " is not a button or toggle");
                     break;
                 case "select" when w.Length == 3:

@@ -57,12 +57,15 @@ namespace UnityEngine
                     if (value is Object o) f.SetValue(target, map.TryGetValue(o, out object copy) ? copy : o);
                     else if (value != null && !(value is Delegate) && value.GetType().IsClass && value.GetType().Assembly == typeof(Object).Assembly)
                     {
-                        object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+                        object copy = Clone(value);
                         CopyFields(copy, map);
                         f.SetValue(target, copy);
                     }
                 }
         }
+
+        internal static object Clone(object value) =>
+            typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
     }
 
     public class GameObject : Object
@@ -125,7 +128,7 @@ namespace UnityEngine
             map[transform] = copy.transform;
             foreach (Component c in components.Skip(1))
             {
-                var clone = (Component)c.MemberwiseClone();
+                var clone = (Component)Clone(c);
                 if (clone is MonoBehaviour b) b.awoken = b.started = false;
                 copy.components.Add(clone);
                 map[c] = clone;
@@ -149,7 +152,6 @@ namespace UnityEngine
         public GameObject gameObject;
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        internal new object MemberwiseClone() => base.MemberwiseClone();
     }
 
     public class Transform : Component, IEnumerable
