@@ -143,16 +143,16 @@ public class CarDriverIK : MonoBehaviour
                 }
                 else
                 {
-                    // With no input, the wheel steps back toward centre by one degree per frame.
+                    // With no input, the wheel steps back toward centre by up to one degree per frame.
                     if (wheelAngle != 0)
                     {
                         if (wheelAngle < 0)
                         {
-                            wheelAngle += 1;
+                            wheelAngle += Mathf.Min(1, -wheelAngle);
                         }
                         if (wheelAngle > 0)
                         {
-                            wheelAngle -= 1;
+                            wheelAngle -= Mathf.Min(1, wheelAngle);
                         }
                     }
                 }

@@ -30,11 +30,11 @@ public class ParamaterLocalization : MonoBehaviour
 
     public void Money750k()
     {
-        I2.Loc.Localize.MainTranslation = I2.Loc.Localize.MainTranslation.Replace("{0}", "1.000.000");
+        I2.Loc.Localize.MainTranslation = I2.Loc.Localize.MainTranslation.Replace("{0}", "750.000");
     }
 
     public void Money1m()
     {
-        I2.Loc.Localize.MainTranslation = I2.Loc.Localize.MainTranslation.Replace("{0}", "1.500.000");
+        I2.Loc.Localize.MainTranslation = I2.Loc.Localize.MainTranslation.Replace("{0}", "1.000.000");
     }
 }

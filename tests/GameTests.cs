@@ -287,6 +287,12 @@ public class GameTests
         Assert.Equal("Mira un video y gana 500$", TextOf("WatchVideoText"));
         Do("click Market");
         Assert.Equal("250.000 monedas", TextOf("Pack250k"));
+        ParamaterLocalization amounts = UnityEngine.Object.FindObjectOfType<ParamaterLocalization>();
+        Localize.MainTranslation = "{0} / ";
+        amounts.Money750k();
+        Localize.MainTranslation += "{0}";
+        amounts.Money1m();
+        Assert.Equal("750.000 / 1.000.000", Localize.MainTranslation);
     }
 
     [Fact]
@@ -336,6 +342,8 @@ public class GameTests
         car.GetComponent<CarDriverIK>().direction = CarDriverIK.SteerDirection.x;
         Do("steer 1");
         Assert.Equal(-45f, wheel.localEulerAngles.x);
+        Do("steer -0.5", "steer 0", "wait 1");
+        Assert.Equal(0f, wheel.localEulerAngles.x);
 
         PlayerPrefs.SetInt("Quality", 0);
         Load("Game");
