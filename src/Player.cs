@@ -33,7 +33,7 @@ public class Player
         PlayerPrefs.SetInt("MusicStatus", status ? 1 : 0);
     }
 
-    public static void SetSfxtatus(bool status)
+    public static void SetSfxStatus(bool status)
     {
         PlayerPrefs.SetInt("SfxStatus", status ? 1 : 0);
     }

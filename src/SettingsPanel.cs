@@ -93,6 +93,6 @@ public class SettingsPanel : MonoBehaviour
         //mutes sfx
         Scripts.GetAudioManager().MuteSFX(!toggleSfx.isOn);
         //sets sfx status on pp
-        Player.SetSfxtatus(toggleSfx.isOn);
+        Player.SetSfxStatus(toggleSfx.isOn);
     }
 }
