@@ -75,7 +75,7 @@ public class UIManager : MonoBehaviour
         if (Targets.Length > 0)
             Targets[0].gameObject.SetActive(true);
         //setting up ui panel
-        SelectScene();
+        SelectPanel();
         //starting music
         Scripts.GetAudioManager().PlayMusic("BackgroundMusic", 0.8f);
         //setting up default settings
@@ -83,11 +83,11 @@ public class UIManager : MonoBehaviour
     }
 
     //sets up the ui panel
-    void SelectScene(Panel scene = Panel.Menu)
+    void SelectPanel(Panel defaultPanel = Panel.Menu)
     {
         ButtonClick();
 
-        Panel panel = (Panel)PlayerPrefs.GetInt("Panel", (int) scene);
+        Panel panel = (Panel)PlayerPrefs.GetInt("Panel", (int) defaultPanel);
 
         Header.SetActive(true);
         //disables everything
@@ -167,7 +167,7 @@ public class UIManager : MonoBehaviour
     public void Menu()
     {
         PlayerPrefs.SetInt("Panel", (int)Panel.Menu);
-        SelectScene(Panel.Menu);
+        SelectPanel(Panel.Menu);
     }
 
     //sets level and loads car selection
@@ -183,7 +183,7 @@ public class UIManager : MonoBehaviour
         PlayerPrefs.SetInt("freeMode", freeMode);
         PlayerPrefs.SetInt("practice", 0);
         PlayerPrefs.SetInt("Panel", (int)Panel.CarSelect);
-        SelectScene(Panel.CarSelect);
+        SelectPanel(Panel.CarSelect);
     }
 
     public void CarSelectionPractice()
@@ -191,25 +191,25 @@ public class UIManager : MonoBehaviour
         PlayerPrefs.SetInt("freeMode", 1);
         PlayerPrefs.SetInt("practice", 1);
         PlayerPrefs.SetInt("Panel", (int)Panel.CarSelect);
-        SelectScene(Panel.CarSelect);
+        SelectPanel(Panel.CarSelect);
     }
 
     public void Levels()
     {
         PlayerPrefs.SetInt("Panel", (int)Panel.Levels);
-        SelectScene(Panel.Levels);
+        SelectPanel(Panel.Levels);
     }
 
     public void Market()
     {
         PlayerPrefs.SetInt("Panel", (int)Panel.Market);
-        SelectScene(Panel.Market);
+        SelectPanel(Panel.Market);
     }
 
     public void Settings()
     {
         PlayerPrefs.SetInt("Panel", (int)Panel.Settings);
-        SelectScene(Panel.Settings);
+        SelectPanel(Panel.Settings);
     }
 
      
@@ -226,11 +226,11 @@ public class UIManager : MonoBehaviour
     }
 
     //changes car on clicks of next or back button
-    public void ChangeTarget(bool b)
+    public void ChangeTarget(bool next)
     {
         ButtonClick();
         //goes to next car, returns to first car if current car is the last
-        if (b) CurrentTarget = (CurrentTarget + 1) % Targets.Length;
+        if (next) CurrentTarget = (CurrentTarget + 1) % Targets.Length;
         //goes to previous car
         else if (CurrentTarget > 0) CurrentTarget = (CurrentTarget - 1) % Targets.Length;
         //goes last car if its on first car
