@@ -46,6 +46,7 @@ public class MarketManager : MonoBehaviour {
     {
         if (UM_InAppPurchaseManager.Client.IsConnected) 
         {
+            var pid = productId;
             bool purchased = UM_InAppPurchaseManager.Client.IsProductPurchased(productId);
 
             if (purchased == false) 
@@ -53,8 +54,8 @@ public class MarketManager : MonoBehaviour {
                 //Assigning event handler for purchase flow
                 UM_InAppPurchaseManager.Client.OnPurchaseFinished += OnPurchaseFlowFinishedAction; 
 
-                UM_InAppPurchaseManager.Client.Purchase(productId);
-                infoText.text = "Start purchasing " + productId + " product";
+                UM_InAppPurchaseManager.Client.Purchase(pid);
+                infoText.text = "Start purchasing " + pid + " product";
             }
             else
             {
@@ -116,27 +117,28 @@ public class MarketManager : MonoBehaviour {
             infoText.text = "Connected";
             int i = 0;
             //sets the product id and price of on-screen products
-            foreach (UM_InAppProduct InAppProduct in UM_InAppPurchaseManager.InAppProducts)
+            foreach (UM_InAppProduct InAppProducts in UM_InAppPurchaseManager.InAppProducts)
             {
-                Debug.Log("Id: " + InAppProduct.id);
-                Debug.Log("IsConsumable: " + InAppProduct.IsConsumable);
-                Debug.Log("Title: " + InAppProduct.Title);
-                Debug.Log("Description: " + InAppProduct.Description);
-                Debug.Log("Actual Price: " + InAppProduct.ActualPrice);
-                Debug.Log("Local Price: " + InAppProduct.LocalizedPrice);
+                Debug.Log("Id: " + InAppProducts.id);
+                Debug.Log("IsConsumable: " + InAppProducts.IsConsumable);
+                Debug.Log("Title: " + InAppProducts.Title);
+                Debug.Log("Description: " + InAppProducts.Description);
+                Debug.Log("Actual Price: " + InAppProducts.ActualPrice);
+                Debug.Log("Local Price: " + InAppProducts.LocalizedPrice);
 
                 //Logs the iOS id
-                Debug.Log("IOSId: " + InAppProduct.IOSId); 
+                Debug.Log("IOSId: " + InAppProducts.IOSId); 
                 //Logs the Android id
-                Debug.Log("AndroidId: " + InAppProduct.AndroidId);
+                Debug.Log("AndroidId: " + InAppProducts.AndroidId);
                 //Logs the WP8 id
-                Debug.Log("WP8Id: " + InAppProduct.WP8Id); 
+                Debug.Log("WP8Id: " + InAppProducts.WP8Id); 
 
-                Products[i].productId = InAppProduct.id;
-                Products[i].priceText.text = InAppProduct.LocalizedPrice;
+                Products[i].productId = InAppProducts.id;
+                Products[i].priceText.text = InAppProducts.LocalizedPrice;
+                var s = InAppProducts.id;
 
                 //Assigns event handler on_click action for in-app purchase listeners
-                Products[i].buyButton.onClick.AddListener(() => BuyAction(InAppProduct.id));
+                Products[i].buyButton.onClick.AddListener(() => BuyAction(s));
                 i++;
             }
         } else
